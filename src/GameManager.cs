@@ -94,6 +94,7 @@ public class GameManager : MonoBehaviour
 
 
         RequestInterstitialAd();
+        StartCoroutine(ShowInterstitialAd());
         RequestRewardAd();
         // Subscribes to reward grants so watching a video during play adds a hint here.
         AdHandler.singleton.RewardCallback.AddListener(RewardVideoComplete);

@@ -292,6 +292,7 @@ public class Menu : MonoBehaviour
 
 
     public void WatchBtn(){
+        AdHandler.singleton.ShowRewardVideo();
     }
 
     public void MoreGamesBtn() {

@@ -225,6 +225,36 @@ public class GameTests
     }
 
     [Fact]
+    public void WatchingAVideoGivesOneHintOnTheMenuAndOnThePauseScreen()
+    {
+        string screen = Play("click Watch", "show");
+        Assert.Contains("[ad] unity rewardedVideo", screen);
+        Assert.Contains("\"Hint : 6\"", screen);
+        Play("click Categories", "click Animals", "click Pause", "click Watch");
+        Assert.Equal("Hint (7)", Game.hintText.text);
+        Assert.Equal(7, PlayerPrefs.GetInt("hint"));
+    }
+
+    [Fact]
+    public void AVideoGivesOneHintHoweverManyScenesListenedAndWereLeft()
+    {
+        Play("click Categories", "click Animals", "click Pause", "click Menu", "click Categories", "click Fruits", "click Pause", "click Menu");
+        Assert.Contains("\"Hint : 6\"", Play("click Watch", "show"));
+    }
+
+    [Fact]
+    public void OneAdHandlerLastsAcrossScenesAndAGameShowsAnInterstitialAfterNinetySeconds()
+    {
+        Play("click Categories", "click Animals");
+        AdHandler ads = AdHandler.singleton;
+        Assert.DoesNotContain("[ad]", Play("wait 89"));
+        Assert.Contains("[ad] unity video", Play("wait 1"));
+        Play("click Pause", "click Menu");
+        Assert.Same(ads, AdHandler.singleton);
+        Assert.Single(PlayerLoop.objects, o => o.GetComponent<AdHandler>() != null);
+    }
+
+    [Fact]
     public void InterstitialsAlternatePlacementsAndFallBackToStartApp()
     {
         string printed = Play("click Categories", "click Animals", "click Pause", "click Continue", "click Pause");
