@@ -135,6 +135,7 @@ public class GameManager : MonoBehaviour
                 AdHandler.singleton.ShowInterstitial();
                 paused = true;
                 OpenScreen(0);
+                screens[0].transform.GetChild(2).GetComponent<Text>().text = "Watch a video " + Constants.REWARD_HINT + " hint";
             }
         }
     }

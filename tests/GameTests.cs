@@ -155,12 +155,12 @@ public class GameTests
     {
         Play("click Categories", "click Animals");
         Play(Drag("CAT"));
-        string screen = Play("click Pause", "show");
+        string screen = Play("escape", "show");
         Assert.Contains("[ad] unity video", screen);
         Assert.Contains("Pause screen (10, 0) <PausedShow>", screen);
         Assert.Contains("\"Watch a video 1 hint\"", screen);
         Assert.Contains("<PausedHide>", Play("click Continue", "show"));
-        Assert.Contains("<PausedShow>", Play("escape", "show"));
+        Assert.Contains("<PausedShow>", Play("click Pause", "show"));
         Play("click Menu", "click Categories", "click Animals");
         Assert.Equal("2/3", Game.totalWordText.text);
     }
