@@ -70,6 +70,8 @@ static class Scenes
         Make("Image", slot.transform).AddComponent<Image>();
         Label("Text", slot.transform);
         game.selectedLetterPrefab = slot;
+        game.bgMusicPrefab = Make("BgMusic", prefab: true);
+        game.bgMusicPrefab.AddComponent<AudioSource>();
 
         GameObject pause = Make("Pause screen", null, 10, 0);
         pause.AddComponent<Animator>();

@@ -23,7 +23,7 @@ public class GameManager : MonoBehaviour
     public enum Statu { None, Anim, Ready, Completed };
 
     public Transform letterPlace, createdWordPlace;
-    public GameObject letterPrefab, selectedLetterPrefab;
+    public GameObject letterPrefab, selectedLetterPrefab, bgMusicPrefab;
     public GameObject[] screens;
     public Text totalWordText, hintText, completedText;
     public bool paused, completed;
@@ -82,6 +82,7 @@ public class GameManager : MonoBehaviour
 
         if (bgMusic == null)
         {
+            bgMusic = Instantiate(bgMusicPrefab, Vector3.zero, Quaternion.identity);
             bgMusic.name = "BgMusic";
         }
 
@@ -360,6 +361,7 @@ public class GameManager : MonoBehaviour
                     // Marks the category complete with value 1; Menu counts these flags for the
                     // progress percentage.
                     PlayerPrefs.SetInt(PlayerPrefs.GetString("currentCategory"), 1);
+                    PlayerPrefs.SetInt(PlayerPrefs.GetString("currentCategory") + "lastWord", 0);
                     PlayerPrefs.Save();
                 }
 

@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using System.Runtime.CompilerServices;
 using UnityEngine.Advertisements;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Main menu: seeds first-run hints, gates the daily puzzle by date, lists categories and shows
@@ -83,9 +84,8 @@ public class Menu : MonoBehaviour
             return;
         }
         string previousTime = PlayerPrefs.GetString("PlayDate");
-        // PlayDate is written with the device culture's format; a culture change could make this
-        // parse fail.
-        DateTime oldDate = Convert.ToDateTime(previousTime);
+        // PlayDate is written in the invariant culture, so a culture change can't break this parse.
+        DateTime oldDate = Convert.ToDateTime(previousTime, CultureInfo.InvariantCulture);
         // Needs a full 24 hours since the last daily start, not a calendar day change.
         if (DateTime.Now.Subtract(oldDate).Days >= 1)
         {
@@ -272,7 +272,7 @@ public class Menu : MonoBehaviour
         if (id == -1)
         {
             DateTime dtimeNow = DateTime.Now;
-           string sTimeNow = Convert.ToString(dtimeNow);
+           string sTimeNow = Convert.ToString(dtimeNow, CultureInfo.InvariantCulture);
             PlayerPrefs.SetString("currentCategory", "daily");
             PlayerPrefs.SetString("currentCategoryName", "Daily");
             PlayerPrefs.SetString("PlayDate", sTimeNow);

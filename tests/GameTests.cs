@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -163,6 +164,9 @@ public class GameTests
         Assert.Contains("<PausedShow>", Play("click Pause", "show"));
         Play("click Menu", "click Categories", "click Animals");
         Assert.Equal("2/3", Game.totalWordText.text);
+        Play(Drag("HORSE"), "wait 0.5");
+        Play(Drag("DOG"), "click Menu", "click Categories", "click Animals");
+        Assert.Equal("1/3", Game.totalWordText.text);
     }
 
     [Theory]
@@ -193,7 +197,9 @@ public class GameTests
     public void TheDailyPuzzleGivesHintsForTheWordAtDailyCountThenWaitsADay()
     {
         PlayerPrefs.SetInt("dailyCount", 1);
+        CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
         Play("click Daily");
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Assert.Equal("1/1", Game.totalWordText.text);
         Play(Drag("MOON"));
         Assert.Equal(5 + Constants.DAILY_HINT, PlayerPrefs.GetInt("hint"));
@@ -202,13 +208,14 @@ public class GameTests
         Assert.Contains("no button Daily", screen);
         Assert.Contains("Daily (0, 4) (not responding)", screen);
         Assert.Contains("\"DAILY - NEXT DAY\"", screen);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     [Fact]
     public void ADailyPlayDateOverADayOldOpensTheDailyButton()
     {
         PlayerPrefs.SetInt("firstTime", 1);
-        PlayerPrefs.SetString("PlayDate", Convert.ToString(DateTime.Now.AddHours(-25)));
+        PlayerPrefs.SetString("PlayDate", Convert.ToString(DateTime.Now.AddHours(-25), CultureInfo.InvariantCulture));
         string screen = Play("show");
         Assert.Contains("Text (0, 4) \"DAILY\"", screen);
         Assert.DoesNotContain("not responding", screen);
